@@ -1,6 +1,5 @@
 using System.Windows;
 using System.Threading;
-using com.evritra.shareitsdlib;
 using System.Timers;
 using System.Windows.Threading;
 

@@ -2,7 +2,6 @@ using System.Timers;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Threading;
-using shareitsdlib;
 
 namespace com.evritra.shareitsd
 {
