@@ -122,7 +122,14 @@ namespace com.evritra.shareitsd
             page.ParentWindow = this;
             this.CurrentPage = page;
             this.ShareitConent.Navigate(page);
-            // Clears the Frame journal so Back can never return to an earlier page.
+        }
+
+        /// <summary>
+        /// Navigate returns before the page left is journaled, so the Frame journal is cleared
+        /// here, once the navigation is done, and Back can never return to an earlier page.
+        /// </summary>
+        private void ShareitConent_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        {
             while(this.ShareitConent.CanGoBack)
             {
                 this.ShareitConent.RemoveBackEntry();

@@ -29,6 +29,7 @@ namespace com.evritra.shareitsd
             dlg.Owner = owner;
             dlg.DialogTitle = title;
             dlg.Message = message;
+            dlg.IsDialogMode = true;
 
             return dlg.ShowDialog();
         }

@@ -31,6 +31,7 @@ namespace com.evritra.shareitsd
             dlg.DialogTitle = title;
             dlg.mParam = param;
             dlg.Message = message;
+            dlg.IsDialogMode = true;
             return dlg.ShowDialog();
         }
 
@@ -42,6 +43,7 @@ namespace com.evritra.shareitsd
             dlg.Message = message;
             dlg.ButtonText = buttonText;
             dlg.MessageHorizontalAlignment = horizontalAlignment;
+            dlg.IsDialogMode = true;
             return dlg.ShowDialog();
         }
 

@@ -58,15 +58,19 @@ namespace com.evritra.shareitsd
             // Declared outside the loop so it ends as the last button, whose bottom margin is
             // removed below.
             Button btn = null;
-            foreach (var sdCard in sdCardList)
+            // The timer thread's Refresh refills this same list under its lock.
+            lock (sdCardList)
             {
-                btn = new Button();
-                btn.Style = btnStyle;
-                btn.Content = sdCard.Name;
-                btn.Click += OnClickSDCard;
-                btn.Tag = sdCard;
-                btn.Margin = normalMargin;
-                SDCardList.Children.Add(btn);
+                foreach (var sdCard in sdCardList)
+                {
+                    btn = new Button();
+                    btn.Style = btnStyle;
+                    btn.Content = sdCard.Name;
+                    btn.Click += OnClickSDCard;
+                    btn.Tag = sdCard;
+                    btn.Margin = normalMargin;
+                    SDCardList.Children.Add(btn);
+                }
             }
 
             // 去除最后一个SD卡项下方的空间

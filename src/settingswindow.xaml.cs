@@ -130,17 +130,20 @@ namespace com.evritra.shareitsd
                     }
                     comm.ReScanAp();
                     ShareitSDComm.WlanApSsidBssid[] ApList = comm.GetAllShareitsdAP();
-                    foreach (ShareitSDComm.WlanApSsidBssid item in ApList)
+                    if (ApList != null)
                     {
-                        System.Diagnostics.Trace.WriteLine("Shareitsd Scan " + i + item.strSsid);
-                        if (item.strSsid.Equals(mActivedSDCard.Name) && item.macAddr.ToString().Equals(mActivedSDCard.MacAddress.ToString()))
+                        foreach (ShareitSDComm.WlanApSsidBssid item in ApList)
                         {
-                            found = true;
-                        }
+                            System.Diagnostics.Trace.WriteLine("Shareitsd Scan " + i + item.strSsid);
+                            if (item.strSsid.Equals(mActivedSDCard.Name) && item.macAddr.ToString().Equals(mActivedSDCard.MacAddress.ToString()))
+                            {
+                                found = true;
+                            }
 
-                        if (item.macAddr.ToString().Equals(mActivedSDCard.MacAddress.ToString()) && !item.strSsid.Equals(mActivedSDCard.Name)) 
-                        {
-                            multi = false;
+                            if (item.macAddr.ToString().Equals(mActivedSDCard.MacAddress.ToString()) && !item.strSsid.Equals(mActivedSDCard.Name)) 
+                            {
+                                multi = false;
+                            }
                         }
                     }
                     if(found == true && multi == true)
