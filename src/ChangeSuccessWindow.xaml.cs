@@ -15,7 +15,7 @@ namespace com.evritra.shareitsd
         public TimeOutDelegate TimeOut;
 
         // Timer
-        private System.Timers.Timer mRereshTimer;
+        private System.Timers.Timer mRefreshTimer;
         //
         // 刷新计数
         private int mTickCount;
@@ -34,15 +34,15 @@ namespace com.evritra.shareitsd
 
             // One-second interval with AutoReset, so Elapsed repeats until Window_Closing disables
             // it.
-            mRereshTimer = new System.Timers.Timer(1000);
-            mRereshTimer.Elapsed += new ElapsedEventHandler(RefreshEstimatedTime);
-            mRereshTimer.AutoReset = true;
+            mRefreshTimer = new System.Timers.Timer(1000);
+            mRefreshTimer.Elapsed += new ElapsedEventHandler(RefreshEstimatedTime);
+            mRefreshTimer.AutoReset = true;
         }
 
         private void Window_Loaded(object sender, RoutedEventArgs e)
         {
             // 启动计数器
-            mRereshTimer.Enabled = true;
+            mRefreshTimer.Enabled = true;
 
             // Shows the starting value, 35, before the first tick, since the timer fires only
             // after one second.
@@ -86,7 +86,7 @@ namespace com.evritra.shareitsd
         private void Window_Closing(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // 停止计时器
-            mRereshTimer.Enabled = false;
+            mRefreshTimer.Enabled = false;
         }
     }
 }

@@ -6,7 +6,7 @@ namespace com.evritra.shareitsd
 {
     /// <summary>
     /// Connects the PC to CurrentSDCard unless IsConnected, and shows whether it is connected.
-    /// MainWindow calls NotifiyConnectSucess when the Wi-Fi link comes up.
+    /// MainWindow calls NotifyConnectSuccess when the Wi-Fi link comes up.
     /// </summary>
     public partial class ConnectPage : ShareitSDPage
     {
@@ -33,7 +33,7 @@ namespace com.evritra.shareitsd
             }
         }
 
-        public void NotifiyConnectSucess()
+        public void NotifyConnectSuccess()
         {
             IsConnected = true;
             SDCardMgr.Instance.ActivedSDCard = CurrentSDCard;

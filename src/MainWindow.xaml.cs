@@ -16,7 +16,7 @@ namespace com.evritra.shareitsd
         private delegate void NewConnectionDelegate();
         private delegate void GoHomeDelegate();
 
-        private string mNewVerisonURL;
+        private string mNewVersionURL;
 
         private Window mSettingsWindow;
 
@@ -94,7 +94,7 @@ namespace com.evritra.shareitsd
             Uri updateUri;
             // Only an absolute http or https URL from the version check is opened, so no other
             // scheme reaches Process.Start.
-            if (Uri.TryCreate(mNewVerisonURL, UriKind.Absolute, out updateUri) &&
+            if (Uri.TryCreate(mNewVersionURL, UriKind.Absolute, out updateUri) &&
                 (updateUri.Scheme == Uri.UriSchemeHttp || updateUri.Scheme == Uri.UriSchemeHttps))
             {
                 System.Diagnostics.Process.Start(updateUri.AbsoluteUri);
@@ -121,24 +121,24 @@ namespace com.evritra.shareitsd
         {
             page.ParentWindow = this;
             this.CurrentPage = page;
-            this.ShareitConent.Navigate(page);
+            this.ShareitContent.Navigate(page);
         }
 
         /// <summary>
         /// Navigate returns before the page left is journaled, so the Frame journal is cleared
         /// here, once the navigation is done, and Back can never return to an earlier page.
         /// </summary>
-        private void ShareitConent_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
+        private void ShareitContent_Navigated(object sender, System.Windows.Navigation.NavigationEventArgs e)
         {
-            while(this.ShareitConent.CanGoBack)
+            while(this.ShareitContent.CanGoBack)
             {
-                this.ShareitConent.RemoveBackEntry();
+                this.ShareitContent.RemoveBackEntry();
             }
         }
 
-        private void ShowNewVerisonDialog()
+        private void ShowNewVersionDialog()
         {            
-            MessageDialog.ShowMesssage(this, "", Properties.Resources.Msg_NewVerion,OnUpdateClick);
+            MessageDialog.ShowMessage(this, "", Properties.Resources.Msg_NewVersion,OnUpdateClick);
         }
 
         private SDCard GetConnectedSDCard()
@@ -168,7 +168,7 @@ namespace com.evritra.shareitsd
         private bool BeginCheckVersion()
         {
             ShareitSDComm.CommMod comm = ShareitSDComm.CommMod.Instance();
-            return comm.IsNewerVersionAvailable(out mNewVerisonURL);
+            return comm.IsNewerVersionAvailable(out mNewVersionURL);
         }
 
         private void CheckVersionCompleted(IAsyncResult result)
@@ -179,7 +179,7 @@ namespace com.evritra.shareitsd
             bool hasNewVersion = dlg.EndInvoke(ares);
             if (hasNewVersion)
             {
-                this.Dispatcher.Invoke(new NewVersionDelegate(this.ShowNewVerisonDialog));
+                this.Dispatcher.Invoke(new NewVersionDelegate(this.ShowNewVersionDialog));
             }
         }
 
@@ -212,7 +212,7 @@ namespace com.evritra.shareitsd
             if (CurrentPage is ConnectPage)
 			{
                 ConnectPage conPage = CurrentPage as ConnectPage;
-                conPage.NotifiyConnectSucess();
+                conPage.NotifyConnectSuccess();
 			}
 			else
 			{

@@ -23,7 +23,7 @@ namespace com.evritra.shareitsd
             MouseLeftButtonDown += (o, e) => DragMove();
         }
 
-        public static bool? ShowMesssageDialog(Window owner, string title, string message)
+        public static bool? ShowMessageDialog(Window owner, string title, string message)
         {
             MessageDialog dlg = new MessageDialog();
             dlg.Owner = owner;
@@ -34,7 +34,7 @@ namespace com.evritra.shareitsd
             return dlg.ShowDialog();
         }
 
-        public static void ShowMesssage(Window owner, string title, string message, ClickEvent clickEvent = null)
+        public static void ShowMessage(Window owner, string title, string message, ClickEvent clickEvent = null)
         {
             MessageDialog dlg = new MessageDialog();
             dlg.Owner = owner;

@@ -24,7 +24,7 @@ namespace com.evritra.shareitsd
         }
 
 
-        public static bool? ShowMesssageDialog(Window owner, string title, string message, object param = null)
+        public static bool? ShowMessageDialog(Window owner, string title, string message, object param = null)
         {
             PromptWindow dlg = new PromptWindow();
             dlg.Owner = owner;
@@ -47,7 +47,7 @@ namespace com.evritra.shareitsd
             return dlg.ShowDialog();
         }
 
-        public static void ShowMesssage(Window owner, string title, string message, ClickEvent clickEvent = null, object param = null)
+        public static void ShowMessage(Window owner, string title, string message, ClickEvent clickEvent = null, object param = null)
         {
             PromptWindow dlg = new PromptWindow();
             dlg.Owner = owner;

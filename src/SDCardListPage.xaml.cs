@@ -10,22 +10,22 @@ namespace com.evritra.shareitsd
     /// </summary>
     public partial class SDCardListPage : ShareitSDPage
     {
-        Timer mRereshTimer;
+        Timer mRefreshTimer;
 
         public SDCardListPage()
         {
             InitializeComponent();
             // Interval is in milliseconds: 5 * 1000 = 5 seconds. AutoReset repeats the scan until
             // the timer is disabled.
-            mRereshTimer = new Timer(5 * 1000);
-            mRereshTimer.Elapsed += RefreshSDCardList;
-            mRereshTimer.AutoReset = true;
+            mRefreshTimer = new Timer(5 * 1000);
+            mRefreshTimer.Elapsed += RefreshSDCardList;
+            mRefreshTimer.AutoReset = true;
         }
 
         private void Page_Loaded(object sender, RoutedEventArgs e)
         {
             ShowSDCardList();
-            mRereshTimer.Enabled = true;
+            mRefreshTimer.Enabled = true;
         }
 
         private void RefreshSDCardList(object source, ElapsedEventArgs e)
@@ -110,8 +110,8 @@ namespace com.evritra.shareitsd
 
         private void ShareitSDPage_Unloaded(object sender, RoutedEventArgs e)
         {
-            mRereshTimer.Enabled = false;
-            mRereshTimer.Close();
+            mRefreshTimer.Enabled = false;
+            mRefreshTimer.Close();
         }
     }
 }

@@ -121,9 +121,9 @@ namespace com.evritra.shareitsd.Properties {
         /// <summary>
         ///   Looks up a localized string similar to A newer version is available. Click OK to open its download page.
         /// </summary>
-        internal static string Msg_NewVerion {
+        internal static string Msg_NewVersion {
             get {
-                return ResourceManager.GetString("Msg_NewVerion", resourceCulture);
+                return ResourceManager.GetString("Msg_NewVersion", resourceCulture);
             }
         }
 
