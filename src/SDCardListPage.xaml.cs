@@ -45,7 +45,7 @@ namespace com.evritra.shareitsd
             if (SDCardMgr.Instance.Count == 0)
             {
                 MainWindow mainWindow = ParentWindow as MainWindow;
-                mainWindow.NavigatePage(new NotFoundPage()); ;
+                mainWindow.NavigatePage(new NotFoundPage());
                 return;
             }
 
